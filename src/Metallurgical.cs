@@ -1,0 +1,459 @@
+using System.Collections.Generic;
+using UnityEngine;
+using System;
+using UnityEngine.UI;
+using System.Linq;
+using Mono.Data.Sqlite;
+using System.Data;
+/// <summary>
+/// Production building for the metal works; same queue and UI rules as the lumber camp, but reads
+/// recipes and sprites under Metallurgical and exposes product_num.
+/// </summary>
+public class Metallurgical : MonoBehaviour
+{
+    SqliteConnection connection;
+    SqliteCommand command;
+
+    public int product_num;
+
+    int now_level;
+
+    /// <summary>
+    /// 图片临时存储
+    /// </summary>
+    Image image;
+    Image big_image;
+    //7UI of introduce
+    Text introduction;
+
+    GameObject[] UI;
+
+    Transform canvas;
+    GameObject canvas_obj;
+
+    //商品栏
+    internal List<FurnitureProduction> productions = new List<FurnitureProduction>();
+
+
+    //制作列表
+    internal List<Product> product = new List<Product>();
+
+    //List列表数量
+    int list_num = 5;
+    Image[] product_image = new Image[5];
+
+    private void Awake()
+    {
+        // Select must run while the connection is open; it registers each output name in
+        // MapMessage materials at 0 so completed batches have a stock slot to add to.
+        Open();
+        Select();
+        Close();
+
+        //拿到ui和背景信息
+        canvas_obj = GameObject.FindGameObjectWithTag("Fac");
+        canvas_obj = canvas_obj.transform.Find("MetallurgicalFactory").gameObject;
+
+        canvas = canvas_obj.transform;
+
+
+
+
+        //初始化等级
+        now_level = MapMessage._instance.Level;
+
+        Transform content = canvas.transform.Find("Produce").Find("Content").transform;
+
+
+        for (int i = 0; i < content.childCount; i++)
+        {
+            // product_image has five slots; more than five children under Produce/Content would
+            // index past it.
+            product_image[i] = content.GetChild(i).GetComponent<Image>();
+        }
+
+
+        UpdateProList();
+
+
+        big_image = canvas.Find("Introduce").GetChild(1).GetComponent<Image>();
+        introduction = canvas.Find("Introduce").GetChild(2).GetComponent<Text>();
+    }
+
+    //根据玩家等级生成OnImage
+    void UpdateProList()
+    {
+        //生成冶金厂可制作的列表
+        Transform content = canvas.Find("Productions").Find("Content").transform;
+
+
+        Transform child;
+
+        int father_num = 0;
+        int child_num = 0;
+
+        for (int i = 0; i < productions.Count; i++)
+        {
+            if (productions[i].level <= MapMessage._instance.Level)
+            {
+
+                // The row step uses the recipe index, so skipped locked recipes still move to the
+                // next row. Example: i = 6 moves to row 2 regardless of unlocks.
+                if (i % 3 == 0 && i != 0)
+                {
+                    father_num++;
+                }
+                if (child_num == 3)
+                {
+                    child_num = 0;
+                }
+
+                child = content.GetChild(father_num);
+                child = child.GetChild(child_num);
+
+                image = child.Find("Image").GetComponent<Image>();
+
+                Sprite sprite = Resources.Load<Sprite>("Sprites/Metallurgical/" + productions[i].name);
+
+                image.sprite = sprite;
+
+                child.GetChild(0).GetComponent<Text>().text = productions[i].name;
+
+                child_num++;
+            }
+        }
+    }
+
+
+    // Update is called once per frame
+    void Update()
+    {
+
+        //刷新列表
+        if (MapMessage._instance.Level > now_level)
+        {
+            now_level = MapMessage._instance.Level;
+
+            UpdateProList();
+        }
+
+
+        // Refreshed every frame before the empty check, so it reads 0 once the queue drains.
+        product_num = product.Count;
+
+        //项目时间逻辑判断
+        if (product.Count == 0)
+        {
+            return;
+        }
+        else
+        {
+            // Only the head entry's timer runs; queued entries wait with their full time.
+            product[0].remaining_time -= Time.deltaTime;
+
+            // Truncates to whole seconds. Example: 61.9 s shows 0:1:1.
+            int hour = (int)product[0].remaining_time / 3600;
+
+            int minute = (int)(product[0].remaining_time % 3600) / 60;
+
+            int second = (int)product[0].remaining_time % 60;
+
+            string str = hour.ToString() + ":" + minute.ToString() + ":" + second.ToString();
+
+            product_image[0].transform.GetChild(0).GetComponent<Text>().text = str;
+
+            if (product[0].remaining_time <= 0)
+            {
+                // Each completion adds volume units to the stock entry with the product's name and
+                // restarts the timer while units remain.
+                product[0].num--;
+                product[0].remaining_time = product[0].time;
+
+                int i = MapMessage._instance.Materials.FindIndex(x => x.name.Equals(product[0].name));
+
+                MapMessage._instance.Materials[i].num += product[0].volume;
+
+                if (product[0].num == 0)
+                {
+                    product.RemoveAt(0);
+                }
+
+                UpdateProduceList();
+            }
+        }
+    }
+
+
+
+    /// <summary>
+    /// 制作项目添加
+    /// </summary>
+    public void Addproduct(int id)
+    {
+        // 1-based recipe index; values of 0 or less are not rejected here.
+        if (id > productions.Count)
+        {
+            return;
+        }
+
+        Sprite sprite = Resources.Load<Sprite>("Sprites/Metallurgical/" + productions[id - 1].name);
+        big_image.sprite = sprite;
+
+        string str = "";
+        //添加所需材料
+        for (int i = 0; i < productions[id - 1].materials.Count; i++)
+        {
+            str += productions[id - 1].materials[i];
+            str += ":";
+            str += productions[id - 1].materialsnum[i];
+            str += "\n";
+        }
+
+        //添加完成时间
+        int hour = (int)productions[id - 1].time / 3600;
+        int minute = (int)(productions[id - 1].time % 3600) / 60;
+        int second = (int)productions[id - 1].time % 60;
+
+        string time_str = hour.ToString() + "h" + minute.ToString() + "m" + second.ToString() + "s";
+
+        //添加材料和倍率
+        str += "制作时间:" + time_str + " / " + productions[id - 1].volume + "个";
+        str += "\n";
+
+
+        introduction.text = str;
+
+        //加入制作列表
+        if (product.Count > 0 && id == product[product.Count - 1].id)
+        {
+            if (!DeleteMaterials(id))
+            {
+                return;
+            }
+
+
+            product[product.Count - 1].num++;
+
+            //更新UI
+            UpdateProduceList();
+
+            return;
+        }
+        // At most list_num distinct entries, one per UI slot.
+        if (product.Count >= list_num || (product.Count > 0 && id > productions[productions.Count - 1].id))
+        {
+            return;
+        }
+
+
+        //拆解需要材料
+
+        if (!DeleteMaterials(id))
+        {
+            return;
+        }
+
+        Product product_struct = new Product(id, productions[id - 1].uid, productions[id - 1].name, 1, productions[id - 1].time, productions[id - 1].volume);
+
+        product.Add(product_struct);
+
+
+        //更新UI
+        UpdateProduceList();
+    }
+
+
+
+
+    /// <summary>
+    /// 删除制作项目
+    /// </summary>
+    public void DeleteList(int id)
+    {
+        // Slot number in the queue, 1-based.
+        if (id > product.Count)
+        {
+            return;
+        }
+
+        //归还材料
+        for (int i = 0; i < productions[product[id - 1].id - 1].materials.Count; i++)
+        {
+            MapMessage._instance.AddMaterials(productions[product[id - 1].id - 1].materials[i], productions[product[id - 1].id - 1].materialsnum[i]);
+        }
+
+        if (product[id - 1].num == 1)
+        {
+            product.RemoveAt(id - 1);
+
+            // Joins the two neighbours of a removed entry when they share a recipe. Example: [B×1,
+            // C×1, B×2] with slot 2 cancelled becomes [B×3].
+            if (id > 1 && product.Count >= id && product[id - 1].id == product[id - 2].id)
+            {
+                product[id - 2].num += product[id - 1].num;
+                product.RemoveAt(id - 1);
+            }
+        }
+        else
+        {
+            product[id - 1].num--;
+        }
+
+
+        //更新UI
+        UpdateProduceList();
+    }
+
+
+    /// <summary>
+    /// 删除材料
+    /// </summary>
+    public bool DeleteMaterials(int id)
+    {
+        // Two passes, check then deduct, so stock is only changed when every material suffices.
+        bool info = true;
+        //拆解需要材料
+
+        for (int i = 0; i < productions[id - 1].materials.Count; i++)
+        {
+            string uid = productions[id - 1].materials[i];
+
+            if (!MapMessage._instance.HaveMaterials(uid, productions[id - 1].materialsnum[i]))
+            {
+                info = false;
+
+                Tips._instance.gameObject.SetActive(true);
+                Tips._instance.UpdateText("材料不足", 3);
+
+                Debug.Log("材料不足");
+
+            }
+        }
+
+        if (info)
+        {
+            //脱去材料
+            for (int i = 0; i < productions[id - 1].materials.Count; i++)
+            {
+                string uid = productions[id - 1].materials[i];
+
+                MapMessage._instance.DeleteMaterials(uid, productions[id - 1].materialsnum[i]);
+            }
+        }
+        return info;
+    }
+
+    /// <summary>
+    /// 调试
+    /// </summary>
+    public void DebugList()
+    {
+        for (int i = 0; i < product.Count; i++)
+        {
+            Debug.Log("id:" + product[i].id + " num:" + product[i].num);
+        }
+        Debug.Log("------------------------------------------");
+    }
+
+    /// <summary>
+    /// 更新UI里制作列表
+    /// </summary>
+    public void UpdateProduceList()
+    {
+        // All five slots are redrawn; slots past the queue length are reset to the None sprite and
+        // blank text.
+        for (int i = 0; i < 5; i++)
+        {
+            Sprite sprite = Resources.Load<Sprite>("Sprites/None");
+            //不需要剩余全部设为空
+            if (i >= product.Count)
+            {
+                product_image[i].transform.Find("Photo").GetComponent<Image>().sprite = sprite;
+                product_image[i].transform.GetChild(0).GetComponent<Text>().text = " ";
+                product_image[i].transform.GetChild(1).GetComponent<Text>().text = " ";
+            }
+            else
+            {
+                //更新制作列表
+                Sprite sprite2 = Resources.Load<Sprite>("Sprites/Metallurgical/" + product[i].name);
+                product_image[i].transform.Find("Photo").GetComponent<Image>().sprite = sprite2;
+
+                string num = product[i].num.ToString();
+                product_image[i].transform.GetChild(1).GetComponent<Text>().text = num;
+
+                //制作剩余时间
+                int hour = (int)product[i].remaining_time / 3600;
+
+                int minute = (int)(product[i].remaining_time % 3600) / 60;
+
+                int second = (int)product[i].remaining_time % 60;
+
+                string str = hour.ToString() + ":" + minute.ToString() + ":" + second.ToString();
+
+                product_image[i].transform.GetChild(0).GetComponent<Text>().text = str;
+
+            }
+
+        }
+    }
+
+    void Open()
+    {
+        string path = Application.dataPath + "/SaveFiles/sqlitedata.db";
+        connection = new SqliteConnection("Data Source=" + path);
+        connection.Open();
+    }
+
+    void Close()
+    {
+        connection.Close();
+    }
+
+    //读取表格中的数据
+    void Select()
+    {
+        // Read-order index starting at 1, separate from the id column.
+        int uid = 1;
+        command = new SqliteCommand("select * from semi where factory='Metallurgical'", connection);
+        SqliteDataReader reader = command.ExecuteReader();
+
+        while (reader.Read())
+        {
+            int id = reader.GetInt32(0);
+            string name = reader.GetString(1);
+            int level = reader.GetInt32(2);
+            double time = reader.GetDouble(3);
+            string mate = reader.GetString(4);
+            string num = reader.GetString(5);
+            string photo = reader.GetString(6);
+
+            List<string> mate_list = new List<string>(mate.Split(' '));
+            List<string> mate_list2 = new List<string>(num.Split(' '));
+
+            // Counts parse with empty entries dropped while names keep them; a non-numeric token
+            // makes int.Parse throw inside Awake.
+            List<int> test = num.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList();
+
+            FurnitureProduction productStruct = new FurnitureProduction(uid, id, name, mate_list, test, level, time,0);
+
+            productions.Add(productStruct);
+
+            uid++;
+
+            //每次读取时添加进材料list里
+
+            string mate_name = name;
+
+            if (MapMessage._instance.Materials.FindIndex(x => x.name.Equals(mate_name)) == -1)
+            {
+                MaterialNum materialstr = new MaterialNum(mate_name, 0);
+                MapMessage._instance.Materials.Add(materialstr);
+
+                MapMessage._instance.Materials.FindIndex(x => x.name.Equals(mate_name));
+            }
+
+
+
+        }
+    }
+}
