@@ -240,8 +240,9 @@ public class OrderForm : MonoBehaviour
 
     public void Display_Before()
     {
+        // Adding the count first keeps disid from going below 0 before DisplayObj wraps it.
         disid += forms[listid - 1].productions.Count;
-        disid++;
+        disid--;
         DisplayObj(listid);
     }
 

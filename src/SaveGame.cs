@@ -188,7 +188,7 @@ public class SaveGame : MonoBehaviour
     {
         for (int i = 0; i < MapMessage._instance.builds.Count; i++)
         {
-            Vector3 transform = new Vector3(MapMessage._instance.builds[i].x, MapMessage._instance.builds[i].y, 0);
+            Vector3 transform = new Vector3((float)MapMessage._instance.builds[i].x, (float)MapMessage._instance.builds[i].y, 0);
             GameObject ins = Instantiate(AllBuild[MapMessage._instance.builds[i].id], transform, this.transform.rotation, Map.Find("Build")) as GameObject;
             // Builds are drawn above the map layer.
             ins.GetComponent<SpriteRenderer>().sortingOrder = 2;

@@ -12,6 +12,7 @@ public class SqlitesObstacle : MonoBehaviour
 
     void Start()
     {
+        Open();
     }
 
     private void Update()

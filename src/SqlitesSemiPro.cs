@@ -8,6 +8,7 @@ public class SqlitesSemiPro : MonoBehaviour
 
     void Start()
     {
+        Open();
     }
     void Update()
     {

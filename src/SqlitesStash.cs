@@ -13,6 +13,7 @@ public class SqlitesStash : MonoBehaviour
 
     void Start()
     {
+        Open();
     }
     void Update()
     {
