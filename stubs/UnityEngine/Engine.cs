@@ -69,10 +69,11 @@ namespace UnityEngine
         public static void Frame(float deltaTime)
         {
             Time.deltaTime = deltaTime;
+            // A behaviour destroyed without a delay gets no further Start or Update.
             foreach (var c in live.ToArray())
-                if (!c.destroyed && !c.started && c.gameObject.activeInHierarchy) { c.started = true; c.Call("Start"); }
+                if (!c.dying && !c.gameObject.dying && !c.started && c.gameObject.activeInHierarchy) { c.started = true; c.Call("Start"); }
             foreach (var c in live.ToArray())
-                if (!c.destroyed && c.started && c.gameObject.activeInHierarchy) c.Call("Update");
+                if (!c.dying && !c.gameObject.dying && c.started && c.gameObject.activeInHierarchy) c.Call("Update");
             foreach (var m in live.OfType<MonoBehaviour>().ToArray())
             {
                 if (!m.gameObject.activeInHierarchy) m.routines.Clear();
@@ -118,7 +119,9 @@ namespace UnityEngine
 
         internal static void Destroy(Object obj, float t)
         {
-            if (!ReferenceEquals(obj, null)) doomed.Add(new KeyValuePair<Object, float>(obj, clock + t));
+            if (ReferenceEquals(obj, null)) return;
+            doomed.Add(new KeyValuePair<Object, float>(obj, clock + t));
+            if (t <= 0) obj.dying = true;
         }
 
         static void Kill(Object obj)

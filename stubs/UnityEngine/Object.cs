@@ -10,7 +10,7 @@ namespace UnityEngine
     public class Object
     {
         string _name;
-        internal bool destroyed;
+        internal bool destroyed, dying;
 
         public string name
         {
