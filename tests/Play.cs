@@ -66,6 +66,6 @@ public abstract class Play
     protected static string Build(int row, int column, int[] cell)
     {
         return Run("open Canvas/BuildCanve", "wait 0.1", "click Canvas/BuildCanve/Content/ContentHor_" + row + "/Image_" + column,
-            Mouse(cell[0], cell[1]), "wait 0.1", "key Mouse0");
+            Mouse(cell[0], cell[1]), "wait 0.1", "key Mouse0", "wait 0.05");
     }
 }
