@@ -62,13 +62,14 @@ public static class Scenes
         Label("Level", level);
         Label("Exp", level);
         level.AddComponent<LevelUI>();
-        Label("WoodNum", canvas).gameObject.AddComponent<WoodNum>();
-        Label("GoldNum", canvas).gameObject.AddComponent<GoldNum>();
-        Label("CoinNum", canvas).gameObject.AddComponent<CoinNum>();
+        var counters = new[] { Label("WoodNum", canvas), Label("GoldNum", canvas), Label("CoinNum", canvas) };
 
         var save = Obj("SaveGame").AddComponent<SaveGame>();
         save.AllBuild = Factories.Select(n => n == null ? null : Resources.Load<GameObject>("Prefabs/Architecture/" + n)).ToArray();
         save.AllObstacle = Obstacles.Select(n => n == null ? null : Resources.Load<GameObject>("Prefabs/Obstacle/" + n)).ToArray();
+        counters[0].gameObject.AddComponent<WoodNum>();
+        counters[1].gameObject.AddComponent<GoldNum>();
+        counters[2].gameObject.AddComponent<CoinNum>();
         var tables = Obj("Database");
         tables.AddComponent<PrintPosition>();
         tables.AddComponent<SqlitesSemiPro>();

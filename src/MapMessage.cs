@@ -15,8 +15,8 @@ public class MapMessage : MonoBehaviour
     public int Level = 1;
     public int Exp = 0;
 
-    public int map_length = 15;
-    public int map_hight = 15;
+    public int map_length = 30;
+    public int map_hight = 30;
     /// <summary>
     /// Read as [x, y]. 0 is a free cell, a factory id a building, uid+100 an obstacle.
     /// </summary>

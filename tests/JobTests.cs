@@ -24,6 +24,7 @@ public class JobTests : Play
 
         Continue();
         Assert.Equal(before, new object[] { Map.wood, Map.goldcoin, Map.coin, Map.Level, Map.Exp, Map.obstacles.Count });
+        Assert.Equal(((int)Map.coin).ToString(), Text("Canvas/CoinNum"));
         Assert.Equal(7, Material("钢"));
         Assert.Equal(4, Map.Productions[1].num);
         Assert.Equal(2, Map.builds.Single().id);

@@ -12,7 +12,7 @@ namespace UnityEngine
     public static class Engine
     {
         internal static readonly List<GameObject> roots = new List<GameObject>();
-        internal static readonly List<Component> live = new List<Component>();
+        internal static readonly List<Component> live = new List<Component>(), added = new List<Component>();
         internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
         static readonly Dictionary<int, Action> scenes = new Dictionary<int, Action>();
         static readonly List<KeyValuePair<Object, float>> doomed = new List<KeyValuePair<Object, float>>();
@@ -62,7 +62,9 @@ namespace UnityEngine
             building = true;
             try { scenes[buildIndex](); }
             finally { building = false; }
-            foreach (var go in roots.ToArray()) Wake(go);
+            // Awake in the order the scene added the components: its script execution order.
+            foreach (var c in added.ToArray()) if (c.gameObject.activeInHierarchy) Wake(c);
+            added.Clear();
         }
 
         /// <summary>One frame: Start, Update, coroutines, scene activation, then due destroys.</summary>
@@ -107,14 +109,16 @@ namespace UnityEngine
         internal static void Wake(GameObject go)
         {
             if (building || go.asset || go.destroyed || !go.activeInHierarchy) return;
-            foreach (var c in go.components.ToArray())
-            {
-                if (c.awoken || c.destroyed) continue;
-                c.awoken = true;
-                live.Add(c);
-                c.Call("Awake");
-            }
+            foreach (var c in go.components.ToArray()) Wake(c);
             foreach (var t in go.transform.children.ToArray()) Wake(t.gameObject);
+        }
+
+        static void Wake(Component c)
+        {
+            if (c.awoken || c.destroyed) return;
+            c.awoken = true;
+            live.Add(c);
+            c.Call("Awake");
         }
 
         internal static void Destroy(Object obj, float t)

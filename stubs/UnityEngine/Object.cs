@@ -73,6 +73,7 @@ namespace UnityEngine
         {
             c.gameObject = this;
             components.Add(c);
+            if (Engine.building) Engine.added.Add(c);
         }
 
         public void SetActive(bool value)
@@ -113,7 +114,6 @@ namespace UnityEngine
             if (!received && options == SendMessageOptions.RequireReceiver)
                 throw new MissingMethodException("SendMessage " + methodName + " has no receiver!");
         }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
         public static GameObject Find(string name)
         {

@@ -13,7 +13,6 @@ namespace UnityEngine
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-        public override string ToString() { return "(" + x + ", " + y + ", " + z + ")"; }
     }
 
     public struct Quaternion
@@ -114,12 +113,11 @@ namespace UnityEngine
         public int sortingOrder;
     }
 
-    /// <summary>No sound device: Play only marks it playing.</summary>
+    /// <summary>No sound device: Play plays nothing.</summary>
     public class AudioSource : Component
     {
         public float time;
-        public bool isPlaying;
-        public void Play() { isPlaying = true; }
+        public void Play() { }
     }
 
     /// <summary>Plays the clips that the start gives it: the first on going live, another on its
