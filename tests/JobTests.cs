@@ -90,10 +90,10 @@ public class JobTests : Play
         Assert.InRange(Map.wood, 2904, 2904.2);
         Assert.Equal("+4", Text("Map/Build/LoggingCamp(Clone)/UI/Harvest/Text"));
         Run("click Map/Build/LoggingCamp(Clone)");
-        Assert.True(Active(Logging.TrimEnd('/')));
+        Assert.True(Active("FacCanvas/LoggingCamp"));
 
         Run("close FacCanvas/LoggingCamp", "click Canvas/BuildCanve/Content/ContentHor_1/Image_2", "click Map/Build/LoggingCamp(Clone)");
-        Assert.False(Active(Logging.TrimEnd('/')));
+        Assert.False(Active("FacCanvas/LoggingCamp"));
     }
 
     [Fact]
@@ -323,19 +323,13 @@ public class JobTests : Play
     [Fact]
     public void TheGridReportsWhenEveryCellIsFilled()
     {
-        Program.Begin(data);
+        Engine.Reset();
         var manager = new GameObject("Gridmaneger").AddComponent<Gridmaneger>();
         var cells = new[] { new GameObject("a").AddComponent<gr>(), new GameObject("b").AddComponent<gr>() };
         manager.allgrids = cells.ToList();
-        var log = Run();
-        cells[0].OnPutRight();
+        Assert.Equal("", Log(cells[0].OnPutRight));
         Assert.Equal(new[] { cells[1] }, manager.allgrids);
-        var w = new System.IO.StringWriter();
-        var stdout = System.Console.Out;
-        System.Console.SetOut(w);
-        cells[1].OnPutRight();
-        System.Console.SetOut(stdout);
-        Assert.Equal("ok", w.ToString().Trim());
+        Assert.Equal("ok", Log(cells[1].OnPutRight).Trim());
     }
 
     [Fact]

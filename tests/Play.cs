@@ -17,10 +17,15 @@ public abstract class Play
     /// <summary>Runs the commands and returns what the game logged.</summary>
     protected static string Run(params string[] commands)
     {
+        return Log(() => { foreach (var c in commands) Program.Command(c); });
+    }
+
+    protected static string Log(Action play)
+    {
         var log = new StringWriter();
         var stdout = Console.Out;
         Console.SetOut(log);
-        try { foreach (var c in commands) Program.Command(c); }
+        try { play(); }
         finally { Console.SetOut(stdout); }
         return log.ToString();
     }
