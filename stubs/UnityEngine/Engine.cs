@@ -25,8 +25,6 @@ namespace UnityEngine
 
         public static bool HasQuit { get; private set; }
         public static IEnumerable<GameObject> Roots { get { return roots.ToArray(); } }
-        /// <summary>Exceptions that scripts threw in engine callbacks, logged as Unity does.</summary>
-        public static readonly List<Exception> Errors = new List<Exception>();
 
         public static void RegisterScene(int buildIndex, Action build) { scenes[buildIndex] = build; }
 
@@ -71,11 +69,10 @@ namespace UnityEngine
         public static void Frame(float deltaTime)
         {
             Time.deltaTime = deltaTime;
-            // A behaviour destroyed without a delay gets no further Start or Update.
             foreach (var c in live.ToArray())
-                if (!c.dying && !c.gameObject.dying && !c.started && c.gameObject.activeInHierarchy) { c.started = true; c.Call("Start"); }
+                if (!c.started && Runs(c)) { c.started = true; c.Call("Start"); }
             foreach (var c in live.ToArray())
-                if (!c.dying && !c.gameObject.dying && c.started && c.gameObject.activeInHierarchy) c.Call("Update");
+                if (c.started && Runs(c)) c.Call("Update");
             foreach (var m in live.OfType<MonoBehaviour>().ToArray())
             {
                 if (!m.gameObject.activeInHierarchy) m.routines.Clear();
@@ -92,6 +89,12 @@ namespace UnityEngine
                 foreach (var c in live.ToArray()) if (!c.destroyed) c.Call("OnApplicationQuit");
                 HasQuit = true;
             }
+        }
+
+        /// <summary>Active, and not destroyed without a delay: such a behaviour gets no further Start or Update.</summary>
+        static bool Runs(Component c)
+        {
+            return !c.dying && !c.gameObject.dying && c.gameObject.activeInHierarchy;
         }
 
         internal static IEnumerable<GameObject> All()
@@ -147,10 +150,10 @@ namespace UnityEngine
             catch (Exception e) { Report(e); return false; }
         }
 
+        /// <summary>An exception that a script threw in an engine callback, logged as Unity does.</summary>
         internal static void Report(Exception e)
         {
             if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
-            Errors.Add(e);
             Console.Error.WriteLine(e);
         }
 
