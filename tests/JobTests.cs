@@ -62,7 +62,7 @@ public class JobTests : Play
         Run("open Canvas/BuildCanve", "wait 0.1", "click Canvas/BuildCanve/Content/ContentHor_2/Image_2");
         Assert.Equal(Color.black, Program.Find("Canvas/BuildCanve/Content/ContentHor_2/Image_2").GetComponent<Image>().color);
         Assert.Equal("未解锁", Text("Canvas/Tips"));
-        Assert.Null(Program.Find("Map/Build").transform.Find("BulidObj(Clone)"));
+        Assert.DoesNotContain(Engine.Roots, g => g.name == "BulidObj(Clone)");
 
         Build(1, 2, new[] { 7, 7 });
         Assert.Equal(2900, Map.wood);
