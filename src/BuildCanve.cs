@@ -94,7 +94,8 @@ public class BuildCanve : MonoBehaviour
                 ++i;
             }
         }
-
+        reader.Close();
+        command.Dispose();
     }
 
     private void Open()

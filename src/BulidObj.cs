@@ -106,10 +106,12 @@ public class BulidObj : MonoBehaviour
             int id = reader.GetInt32(0);
             int size = reader.GetInt32(2);
             // price and num are parallel space-separated lists.
-            List<string> price = new List<string>(reader.GetString(3).Split(' '));
+            List<string> price = new List<string>(reader.GetString(3).Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
             List<int> num = reader.GetString(4).Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList();
             factory = new Factory(id, name, size, price, num);
         }
+        reader.Close();
+        command.Dispose();
     }
 
     private void Open()

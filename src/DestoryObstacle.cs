@@ -20,7 +20,7 @@ public class DestoryObstacle : MonoBehaviour
     private GameObject slider;
     public float flicker_time;
     private float flicker_cd = 0.5f;
-    public int color = 255;
+    public float color = 255;
 
     private SpriteRenderer sprite;
 
@@ -48,19 +48,19 @@ public class DestoryObstacle : MonoBehaviour
         {
             
             flicker_time += Time.deltaTime;
-            color -= (int)(300 * Time.deltaTime);
+            color -= 300 * Time.deltaTime;
             sprite.color = new Color32((byte)(color), (byte)(color), (byte)(color), 255);
         }
         else if (flicker_time < 2 * flicker_cd)
         {
             flicker_time += Time.deltaTime;
-            color += (int)(300 * Time.deltaTime);
+            color = System.Math.Min(color + 300 * Time.deltaTime, 255);
             sprite.color = new Color32((byte)(color), (byte)(color), (byte)(color), 255);
         }
         else
             flicker_time = 0;
-        // This clamps color before it passes 255, because the byte cast would otherwise wrap to a
-        // dark value.
+        // Brightening stops color at 255, because the byte cast would otherwise wrap to a dark
+        // value; from there it restarts at 240.
         if (color >= 255)
             color = 240;
     }

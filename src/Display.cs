@@ -77,6 +77,8 @@ public class Display : MonoBehaviour
             introduce = reader.GetString(12);
             technology = reader.GetString(13);
         }
+        reader.Close();
+        command.Dispose();
         display_introduce.text = introduce;
         Close();
     }

@@ -312,7 +312,7 @@ public class Furniture : MonoBehaviour
             string material = datares.GetString(6);
             string mateget = datares.GetString(7);
             int level = datares.GetInt32(14);
-            List<string> mates = new List<string>(material.Split(' '));
+            List<string> mates = new List<string>(material.Split(new char[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries));
             List<string> num_str = new List<string>(mateget.Split(' '));
             List<int> mnum = mateget.Split(new char[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList();
             FurnitureProduction newproduction = new FurnitureProduction(id, uid, name, mates, mnum, time, wage,level);
@@ -320,5 +320,7 @@ public class Furniture : MonoBehaviour
             id++;
             
         }
+        datares.Close();
+        command.Dispose();
     }
 }

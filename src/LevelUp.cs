@@ -59,8 +59,8 @@ public class LevelUp : MonoBehaviour
         int level = MapMessage._instance.Level;
         Up1.transform.Find("Text").GetComponent<Text>().text = level + "";
         // Levels beyond the reward table fall back to a fixed 100 goldcoin and 100 coin. Indexing
-        // uses rewards[level], so the list must hold an entry at every index up to Count.
-        if (level > rewards.Count + 1)
+        // uses rewards[level], so only levels below Count have an entry.
+        if (level >= rewards.Count)
         {
             Transform I_item = content.GetChild(0);
             Sprite I_sprite = Resources.Load<Sprite>("Sprites/Material/goldcoin");
@@ -119,6 +119,8 @@ public class LevelUp : MonoBehaviour
             }
             I_num++;
         }
+        reader.Close();
+        command.Dispose();
         command = new SqliteCommand("select * from stash where level = " + level, connection);
         reader = command.ExecuteReader();
         I = content_up3.GetChild(0);
@@ -140,6 +142,8 @@ public class LevelUp : MonoBehaviour
             }
             I_num++;
         }
+        reader.Close();
+        command.Dispose();
         Close();
     }
 

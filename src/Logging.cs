@@ -437,9 +437,8 @@ public class Logging : MonoBehaviour
             string num = reader.GetString(5);
             string photo = reader.GetString(6);
 
-            // Material names and counts are paired by position; empty tokens are kept for names
-            // but dropped for counts, so a double space shifts the pairs.
-            List<string> mate_list = new List<string>(mate.Split(' '));
+            // Material names and counts are paired by position; empty tokens are dropped from both.
+            List<string> mate_list = new List<string>(mate.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
             List<string> mate_list2 = new List<string>(num.Split(' '));
 
             List<int> test = num.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList();
@@ -465,5 +464,7 @@ public class Logging : MonoBehaviour
 
 
         }
+        reader.Close();
+        command.Dispose();
     }
 }

@@ -11,7 +11,7 @@ public class LoggingCamp : MonoBehaviour
 {
     private float magnification = 1;
     private const int capacity = 2;
-    private int color = 255;
+    private float color = 255;
 
     private float num;
 
@@ -44,7 +44,7 @@ public class LoggingCamp : MonoBehaviour
         HarvestObj.SetActive(false);
 
         // The label's start position, used to reset it after each fade.
-        pos = transform.GetChild(0).position;
+        pos = NumObj.transform.position;
 
     }
 
@@ -64,12 +64,11 @@ public class LoggingCamp : MonoBehaviour
             NumObj.transform.position = new Vector3(NumObj.transform.position.x, NumObj.transform.position.y + Time.deltaTime, NumObj.transform.position.z);
             NumObj.SetActive(true);
             // Fades at 400 alpha per second, so 255 reaches below 0.1 alpha in about 0.6 s.
-            color -= (int)(400 * Time.deltaTime);
+            color = System.Math.Max(color - 400 * Time.deltaTime, 0);
             text.color = new Color32(255, 255, 255, (byte)color);
             image.color = new Color32(255, 255, 255, (byte)color);
 
-            // The stop condition reads alpha back instead of color, so that the byte cast never
-            // wraps to opaque.
+            // color stops at 0, so the byte cast never wraps to opaque.
             if (text.color.a < 0.1f)
             {
                 color = 0;
@@ -92,6 +91,7 @@ public class LoggingCamp : MonoBehaviour
         MapMessage._instance.wood += num;
         text.text = "+" + ((int)num).ToString();
         num = 0;
+        color = 255;
         HarvestObj.SetActive(false);
 
         NumObj.SetActive(true);

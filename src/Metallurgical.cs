@@ -427,11 +427,11 @@ public class Metallurgical : MonoBehaviour
             string num = reader.GetString(5);
             string photo = reader.GetString(6);
 
-            List<string> mate_list = new List<string>(mate.Split(' '));
+            List<string> mate_list = new List<string>(mate.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
             List<string> mate_list2 = new List<string>(num.Split(' '));
 
-            // Counts parse with empty entries dropped while names keep them; a non-numeric token
-            // makes int.Parse throw inside Awake.
+            // Counts parse with empty entries dropped, as names do; a non-numeric token makes
+            // int.Parse throw inside Awake.
             List<int> test = num.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList();
 
             FurnitureProduction productStruct = new FurnitureProduction(uid, id, name, mate_list, test, level, time,0);
@@ -455,5 +455,7 @@ public class Metallurgical : MonoBehaviour
 
 
         }
+        reader.Close();
+        command.Dispose();
     }
 }

@@ -10,7 +10,7 @@ public class MineCamp : MonoBehaviour
 {
     private float magnification = 1;
     private const int capacity = 2;
-    private int color = 255;
+    private float color = 255;
 
     /// <summary>
     /// Cached indices into the shared material list. Entries must not be removed or reordered
@@ -44,7 +44,7 @@ public class MineCamp : MonoBehaviour
         HarvestObj = transform.GetChild(0).Find("HarvestObject").gameObject;
         HarvestObj.SetActive(false);
 
-        pos = transform.GetChild(0).position;
+        pos = NumObj.transform.position;
 
 
         // Each block looks up the material and adds it with 0 first when missing, so the cached
@@ -100,9 +100,9 @@ public class MineCamp : MonoBehaviour
         {
             NumObj.transform.position = new Vector3(NumObj.transform.position.x, NumObj.transform.position.y + Time.deltaTime, NumObj.transform.position.z);
             NumObj.SetActive(true);
-            // 400 per second fades the label in about 0.6 s. The alpha check below ends it before
-            // the byte cast wraps.
-            color -= (int)(400 * Time.deltaTime);
+            // 400 per second fades the label in about 0.6 s. color stops at 0, so the byte cast
+            // never wraps.
+            color = System.Math.Max(color - 400 * Time.deltaTime, 0);
             text.color = new Color32(255, 255, 255, (byte)color);
             image.color = new Color32(255, 255, 255, (byte)color);
 
@@ -131,6 +131,7 @@ public class MineCamp : MonoBehaviour
         // The label shows the per-material amount truncated, e.g. 10.7 shows as "+10".
         text.text = "+" + ((int)num).ToString();
         num = 0;
+        color = 255;
         HarvestObj.SetActive(false);
 
         NumObj.SetActive(true);

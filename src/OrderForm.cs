@@ -114,6 +114,11 @@ public class OrderForm : MonoBehaviour
         {
             productionnumber = rng.Next(1, 4);
         }
+        // Products in one order are distinct, so there can be no more of them than are unlocked.
+        if (productionnumber > products.Count)
+        {
+            productionnumber = products.Count;
+        }
         for (int i = 0; i < productionnumber; i++)
         {
             index[i] = rng.Next(0, products.Count);
@@ -342,6 +347,8 @@ public class OrderForm : MonoBehaviour
             FormProduct f = new FormProduct(uid, name, factory, goldcoin, coin, exp);
             products.Add(f);
         }
+        reader.Close();
+        command.Dispose();
         Close();
     }
 }

@@ -316,12 +316,14 @@ public class Pottery : MonoBehaviour
             string materials = reader.GetString(6);
             string materialsnum = reader.GetString(7);
             int volume = reader.GetInt32(14);
-            List<string> ma = new List<string>(materials.Split(' '));
+            List<string> ma = new List<string>(materials.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
             List<string> man = new List<string>(materialsnum.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
             List<int> manum = man.Select(int.Parse).ToList();
             FurnitureProduction f = new FurnitureProduction(i, uid, name, ma, manum, level, time, volume);
             productions.Add(f);
             i++;
         }
+        reader.Close();
+        command.Dispose();
     }
 }

@@ -133,7 +133,7 @@ public class SaveGame : MonoBehaviour
             int level = reader.GetInt32(4);
             // Cells are marked uid+100. LoadObstacles maps this back to AllObstacle[uid-100].
             int test = uid + 100;
-            List<string> ma = new List<string>(materials.Split(' '));
+            List<string> ma = new List<string>(materials.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
             List<string> man = new List<string>(num.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
             List<int> manum = man.Select(int.Parse).ToList();
             System.Random ran = new System.Random((int)System.BitConverter.ToInt32(System.Guid.NewGuid().ToByteArray(), 0));
@@ -163,6 +163,8 @@ public class SaveGame : MonoBehaviour
                 obstacles.Add(o);
             }
         }
+        reader.Close();
+        command.Dispose();
         MapMessage._instance.obstacles = obstacles;
         Close();
     }
@@ -288,6 +290,8 @@ public class SaveGame : MonoBehaviour
                 productions.Add(p);
             }
         }
+        reader.Close();
+        command.Dispose();
     }
     /// <summary>
     /// 连接数据库

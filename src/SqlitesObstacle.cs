@@ -99,6 +99,8 @@ public class SqlitesObstacle : MonoBehaviour
             string materialsnum = sqliteDataReader.GetString(3);
             Debug.Log("uid:" + uid + " name:" + name + " materials:" + materials + " materialsnum:" + materialsnum);
         }
+        sqliteDataReader.Close();
+        command.Dispose();
     }
 
 

@@ -89,6 +89,8 @@ public class SqlitesSemiPro : MonoBehaviour
 
             Debug.Log("uid:" + uid + " name:" + name + " time:" + time + " materials:" + materials + " materialsnum:" + materialsnum + " factory:" + factory);
         }
+        sqliteDataReader.Close();
+        command.Dispose();
     }
 
 

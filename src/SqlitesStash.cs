@@ -101,6 +101,8 @@ public class SqlitesStash : MonoBehaviour
             string factory = sqliteDataReader.GetString(8);
             Debug.Log("uid:" + uid + " name:" + name + " num:" + num + " time:" + time + " materials:" + materials + " materialsnum:" + materialsnum + " factory:" + factory);
         }
+        sqliteDataReader.Close();
+        command.Dispose();
     }
 
 

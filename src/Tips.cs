@@ -8,7 +8,7 @@ public class Tips : MonoBehaviour
     float timepiece;
     float time;
     bool isUsed = false;
-    int color = 255;
+    float color = 255;
     void Awake()
     {
         if (_instance == null)
@@ -44,9 +44,8 @@ public class Tips : MonoBehaviour
         // becomes invisible, and then the object is deactivated.
         if (!isUsed && text.color.a > 0)
         {
-            // The cast truncates, so at high frame rates a frame can subtract 0 and the fade slows
-            // down.
-            color -= (int)(400f * Time.deltaTime);
+            // color stops at 0, so a long frame cannot wrap the byte cast back to opaque.
+            color = System.Math.Max(color - 400f * Time.deltaTime, 0);
             text.color = new Color32((byte)255, (byte)255, (byte)255, (byte)(color));
             if (text.color.a < 0.1f)
             {

@@ -38,10 +38,10 @@ public class TransformCoordinate : MonoBehaviour
     public int[] TransformToCoordinate(Vector3 tran)
     {
         // Inverse of CoordinateToTransform, shifted half a tile so a point inside a tile lands on
-        // it. For example, (1,-0.5) gives 1.5 and 0.5, which becomes (1,0). The int cast truncates
-        // toward zero, so -0.5 becomes 0.
-        int _x = (int)(0.5 * (tran.x + 1) - tran.y);
-        int _y = (int)(0.5 * (tran.x + 1) + tran.y);
+        // it. For example, (1,-0.5) gives 1.5 and 0.5, which becomes (1,0). Flooring keeps
+        // negative cells: -0.5 becomes -1.
+        int _x = (int)System.Math.Floor(0.5 * (tran.x + 1) - tran.y);
+        int _y = (int)System.Math.Floor(0.5 * (tran.x + 1) + tran.y);
         return new int[] { _x, _y };
     }
 

@@ -59,7 +59,9 @@ public class JobTests : Play
     public void TheBuildMenuPlacesUnlockedBuildingsOnFreeCellsForTheirPrice()
     {
         Continue();
-        Run("open Canvas/BuildCanve", "wait 0.1", "click Canvas/BuildCanve/Content/ContentHor_2/Image_2");
+        int handles = DatabaseHandles();
+        Run("open Canvas/BuildCanve", "wait 3", "click Canvas/BuildCanve/Content/ContentHor_2/Image_2");
+        Assert.Equal(handles, DatabaseHandles());
         Assert.Equal(Color.black, Program.Find("Canvas/BuildCanve/Content/ContentHor_2/Image_2").GetComponent<Image>().color);
         Assert.Equal("未解锁", Text("Canvas/Tips"));
         Assert.DoesNotContain(Engine.Roots, g => g.name == "BulidObj(Clone)");

@@ -44,6 +44,13 @@ public abstract class Play
         return Run(new[] { "send Canvas loadNewGame", "wait 1" }.Concat(Enumerable.Repeat(new[] { "key Space", "wait 1" }, 5).SelectMany(c => c)).ToArray());
     }
 
+    /// <summary>How many files this process holds open on the game's database.</summary>
+    protected int DatabaseHandles()
+    {
+        var db = Path.Combine(data, "SaveFiles", "sqlitedata.db");
+        return Directory.GetFiles("/proc/self/fd").Count(fd => Mono.Unix.UnixPath.TryReadLink(fd) == db);
+    }
+
     protected static string Text(string path) { return Program.Find(path).GetComponent<Text>().text; }
 
     protected static bool Active(string path) { return Program.Find(path).activeSelf; }

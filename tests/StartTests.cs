@@ -11,7 +11,7 @@ public class StartTests : Play
     public void CellsAndWorldPositionsConvertBothWays()
     {
         var t = new GameObject("TransformCoordinate").AddComponent<TransformCoordinate>();
-        foreach (var cell in new[] { new[] { 0, 0 }, new[] { 6, 7 }, new[] { 14, 2 }, new[] { 3, 12 } })
+        foreach (var cell in new[] { new[] { 0, 0 }, new[] { 6, 7 }, new[] { 14, 2 }, new[] { 3, 12 }, new[] { -1, 0 } })
             Assert.Equal(cell, t.TransformToCoordinate(t.CoordinateToTransform(cell[0], cell[1])));
     }
 
