@@ -223,21 +223,21 @@ public class Hardware : MonoBehaviour
     public bool DeleteMaterials(int id)
     {
         // All or nothing: every material is checked before any is deducted, so a shortage never
-        // leaves a partial deduction. lack stays true only when nothing is short.
-        bool lack = true;
+        // leaves a partial deduction. enough stays true only when nothing is short.
+        bool enough = true;
         //先判断
         for (int i = 0; i < productions[id - 1].materials.Count; i++)
         {
             string mat = productions[id - 1].materials[i];
             if (!MapMessage._instance.HaveMaterials(mat, productions[id - 1].materialsnum[i]))
             {
-                lack = false;
+                enough = false;
                 Tips._instance.gameObject.SetActive(true);
                 Tips._instance.UpdateText("材料不足", 3);
                 Debug.Log("材料不足");
             }
         }
-        if (lack)
+        if (enough)
         {
             for (int i = 0; i < productions[id - 1].materials.Count; i++)
             {
@@ -245,7 +245,7 @@ public class Hardware : MonoBehaviour
                 MapMessage._instance.DeleteMaterials(mat, productions[id-1].materialsnum[i]);
             }
         }
-        return lack;
+        return enough;
     }
 
     //输出生产列表信息查看bug
@@ -260,7 +260,7 @@ public class Hardware : MonoBehaviour
     public void UpdateProduceList() {
         // Redraws all five slots from product; slots past its end get the None sprite and blank
         // text.
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < list_num; i++)
         {
             Sprite noneSprite = Resources.Load<Sprite>("Sprites/None");
             if (i >= product.Count)
@@ -285,8 +285,7 @@ public class Hardware : MonoBehaviour
 
 
     void Open() {
-        string appdatapath = Application.dataPath;//连接数据库
-        string database = appdatapath.Substring(0, appdatapath.Length) + "/SaveFiles/sqlitedata.db";
+        string database = Application.dataPath + "/SaveFiles/sqlitedata.db";//连接数据库
         connection = new SqliteConnection("Data Source=" + database);
         connection.Open();
     }
@@ -308,17 +307,16 @@ public class Hardware : MonoBehaviour
         while (datares.Read()) {
             int uid = datares.GetInt32(0);
             string name = datares.GetString(1);
-            int can = datares.GetInt32(2);
+            int num = datares.GetInt32(2);
             bool islock = datares.GetBoolean(3);
-            int time = datares.GetInt32(4);
-            double wage = datares.GetDouble(5);
-            string material = datares.GetString(6);
-            string mateget = datares.GetString(7);
+            int volume = datares.GetInt32(4);
+            double time = datares.GetDouble(5);
+            string materials = datares.GetString(6);
+            string materialsnum = datares.GetString(7);
             int level = datares.GetInt32(14);
-            List<string> mates = new List<string>(material.Split(new char[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries));
-            List<string> num_str = new List<string>(mateget.Split(' '));
-            List<int> mnum = mateget.Split(new char[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList();
-            FurnitureProduction newproduction = new FurnitureProduction(id, uid, name, mates, mnum, time, wage,level);
+            List<string> mates = new List<string>(materials.Split(new char[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries));
+            List<int> mnum = materialsnum.Split(new char[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList();
+            FurnitureProduction newproduction = new FurnitureProduction(id, uid, name, mates, mnum, volume, time, level);
             productions.Add(newproduction);
             id++;
             

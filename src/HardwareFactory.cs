@@ -12,7 +12,7 @@ public class HardwareFactory : MonoBehaviour
     private EventTrigger eventTrigger;
     private GameObject canvas_obj;
 
-    private Hardware hardwareFactory;
+    private Hardware hardware;
 
     private SpriteRenderer SR;
     public Sprite[] sprites;
@@ -28,7 +28,7 @@ public class HardwareFactory : MonoBehaviour
         AddPointerClickEvent();
         // The "Fac" canvas must carry a Hardware component and a child named "HardwareFactory".
         canvas_obj = GameObject.FindGameObjectWithTag("Fac");
-        hardwareFactory = canvas_obj.GetComponent<Hardware>();
+        hardware = canvas_obj.GetComponent<Hardware>();
         canvas_obj = canvas_obj.transform.Find("HardwareFactory").gameObject;
 
     }
@@ -36,12 +36,12 @@ public class HardwareFactory : MonoBehaviour
 
     private void Update()
     {
-        if (hardwareFactory.product_num == 0 && now_sprites == 0)
+        if (hardware.product_num == 0 && now_sprites == 0)
         {
             SR.sprite = sprites[1];
             now_sprites = 1;
         }
-        else if (hardwareFactory.product_num > 0 && now_sprites == 1)
+        else if (hardware.product_num > 0 && now_sprites == 1)
         {
             SR.sprite = sprites[0];
             now_sprites = 0;

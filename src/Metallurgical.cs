@@ -311,16 +311,16 @@ public class Metallurgical : MonoBehaviour
     public bool DeleteMaterials(int id)
     {
         // Two passes, check then deduct, so stock is only changed when every material suffices.
-        bool info = true;
+        bool enough = true;
         //拆解需要材料
 
         for (int i = 0; i < productions[id - 1].materials.Count; i++)
         {
-            string uid = productions[id - 1].materials[i];
+            string mat = productions[id - 1].materials[i];
 
-            if (!MapMessage._instance.HaveMaterials(uid, productions[id - 1].materialsnum[i]))
+            if (!MapMessage._instance.HaveMaterials(mat, productions[id - 1].materialsnum[i]))
             {
-                info = false;
+                enough = false;
 
                 Tips._instance.gameObject.SetActive(true);
                 Tips._instance.UpdateText("材料不足", 3);
@@ -330,17 +330,17 @@ public class Metallurgical : MonoBehaviour
             }
         }
 
-        if (info)
+        if (enough)
         {
             //脱去材料
             for (int i = 0; i < productions[id - 1].materials.Count; i++)
             {
-                string uid = productions[id - 1].materials[i];
+                string mat = productions[id - 1].materials[i];
 
-                MapMessage._instance.DeleteMaterials(uid, productions[id - 1].materialsnum[i]);
+                MapMessage._instance.DeleteMaterials(mat, productions[id - 1].materialsnum[i]);
             }
         }
-        return info;
+        return enough;
     }
 
     /// <summary>
@@ -362,7 +362,7 @@ public class Metallurgical : MonoBehaviour
     {
         // All five slots are redrawn; slots past the queue length are reset to the None sprite and
         // blank text.
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < list_num; i++)
         {
             Sprite sprite = Resources.Load<Sprite>("Sprites/None");
             //不需要剩余全部设为空
@@ -412,44 +412,39 @@ public class Metallurgical : MonoBehaviour
     //读取表格中的数据
     void Select()
     {
-        // Read-order index starting at 1, separate from the id column.
-        int uid = 1;
+        // Read-order index starting at 1, separate from the uid column.
+        int id = 1;
         command = new SqliteCommand("select * from semi where factory='Metallurgical'", connection);
         SqliteDataReader reader = command.ExecuteReader();
 
         while (reader.Read())
         {
-            int id = reader.GetInt32(0);
+            int uid = reader.GetInt32(0);
             string name = reader.GetString(1);
-            int level = reader.GetInt32(2);
+            int volume = reader.GetInt32(2);
             double time = reader.GetDouble(3);
             string mate = reader.GetString(4);
             string num = reader.GetString(5);
-            string photo = reader.GetString(6);
+            string factory = reader.GetString(6);
 
             List<string> mate_list = new List<string>(mate.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
-            List<string> mate_list2 = new List<string>(num.Split(' '));
 
             // Counts parse with empty entries dropped, as names do; a non-numeric token makes
             // int.Parse throw inside Awake.
-            List<int> test = num.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList();
+            List<int> mate_num = num.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList();
 
-            FurnitureProduction productStruct = new FurnitureProduction(uid, id, name, mate_list, test, level, time,0);
+            FurnitureProduction productStruct = new FurnitureProduction(id, uid, name, mate_list, mate_num, volume, time,0);
 
             productions.Add(productStruct);
 
-            uid++;
+            id++;
 
             //每次读取时添加进材料list里
 
-            string mate_name = name;
-
-            if (MapMessage._instance.Materials.FindIndex(x => x.name.Equals(mate_name)) == -1)
+            if (MapMessage._instance.Materials.FindIndex(x => x.name.Equals(name)) == -1)
             {
-                MaterialNum materialstr = new MaterialNum(mate_name, 0);
+                MaterialNum materialstr = new MaterialNum(name, 0);
                 MapMessage._instance.Materials.Add(materialstr);
-
-                MapMessage._instance.Materials.FindIndex(x => x.name.Equals(mate_name));
             }
 
 

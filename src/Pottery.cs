@@ -224,19 +224,19 @@ public class Pottery : MonoBehaviour
     /// </summary>
     public bool DeleteMaterials(int id)
     {
-        bool flag = true;
+        bool enough = true;
         for(int i=0; i<productions[id-1].materials.Count; i++)//检查材料
         {
             string str = productions[id-1].materials[i];
             if(!MapMessage._instance.HaveMaterials(str,productions[id - 1].materialsnum[i]))
             {
-                flag = false;
+                enough = false;
                 Tips._instance.gameObject.SetActive(true);
                 Tips._instance.UpdateText("材料不足",3.0f);
                 Debug.Log("材料不足");
             }
         }
-        if(flag)
+        if(enough)
         {
             for(int i=0; i<productions[id-1].materials.Count; i++)
             {
@@ -244,7 +244,7 @@ public class Pottery : MonoBehaviour
                 MapMessage._instance.DeleteMaterials(str, productions[id - 1].materialsnum[i]);//减少材料
             }
         }
-        return flag;
+        return enough;
     }
     public void DebugList()
     {
@@ -295,8 +295,8 @@ public class Pottery : MonoBehaviour
     }
 
     /// <summary>
-    /// Columns used: 0 uid, 1 name, 4 level, 5 time in seconds, 6 names and 7 counts split on
-    /// spaces, and 14 volume. Columns 2 and 3 are read and discarded. The names and counts are
+    /// Columns used: 0 uid, 1 name, 4 volume, 5 time in seconds, 6 names and 7 counts split on
+    /// spaces, and 14 level. Columns 2 and 3 are read and discarded. The names and counts are
     /// paired by index, and int.Parse throws on a non-numeric count.
     /// </summary>
     private void Select()
@@ -311,15 +311,15 @@ public class Pottery : MonoBehaviour
             string name = reader.GetString(1);
             reader.GetInt32(2);
             reader.GetBoolean(3);
-            int level = reader.GetInt32(4);
+            int volume = reader.GetInt32(4);
             double time = reader.GetDouble(5);
             string materials = reader.GetString(6);
             string materialsnum = reader.GetString(7);
-            int volume = reader.GetInt32(14);
+            int level = reader.GetInt32(14);
             List<string> ma = new List<string>(materials.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
             List<string> man = new List<string>(materialsnum.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
             List<int> manum = man.Select(int.Parse).ToList();
-            FurnitureProduction f = new FurnitureProduction(i, uid, name, ma, manum, level, time, volume);
+            FurnitureProduction f = new FurnitureProduction(i, uid, name, ma, manum, volume, time, level);
             productions.Add(f);
             i++;
         }
