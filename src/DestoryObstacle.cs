@@ -115,13 +115,13 @@ public class DestoryObstacle : MonoBehaviour
                 // The panel button is shared, so previous listeners are cleared to stop one click
                 // from removing several obstacles.
                 button.onClick.RemoveAllListeners();
-                button.onClick.AddListener(ButtonIntroClick);
+                button.onClick.AddListener(ButtonRemoveClick);
                 break;
             }
         }
     }
 
-    private void ButtonIntroClick()
+    private void ButtonRemoveClick()
     {
         // The cached index goes stale if the list changes between selection and payment.
         obstacle = MapMessage._instance.obstacles[index];

@@ -105,8 +105,8 @@ public class LevelUp : MonoBehaviour
         int I_num = 1;
         while (reader.Read())
         {
-            string value = reader.GetString(1);
-            Sprite I_sprite = Resources.Load<Sprite>("Sprites/Architecture/" + value);
+            string name = reader.GetString(1);
+            Sprite I_sprite = Resources.Load<Sprite>("Sprites/Architecture/" + name);
             if (I_num == 1)
             {
                 I.GetComponent<Image>().sprite = I_sprite;
@@ -126,10 +126,10 @@ public class LevelUp : MonoBehaviour
         I = content_up3.GetChild(0);
         while (reader.Read())
         {
-            string value_1 = reader.GetString(1);
+            string name = reader.GetString(1);
             // Column 8 of stash names the sprite folder and column 1 names the sprite.
-            string value_2 = reader.GetString(8);
-            Sprite I_sprite = Resources.Load<Sprite>("Sprites/" + value_2 + "/" + value_1);
+            string factory = reader.GetString(8);
+            Sprite I_sprite = Resources.Load<Sprite>("Sprites/" + factory + "/" + name);
             if (I_num == 1)
             {
                 I.GetComponent<Image>().sprite = I_sprite;

@@ -261,10 +261,10 @@ public class OrderForm : MonoBehaviour
         Sprite image = Resources.Load<Sprite>("Sprites/" + p.factory + "/" + p.name);
         form_tran.Find("Photo").GetComponent<Image>().sprite = image;
         string name = p.name;
-        int num = MapMessage._instance.Productions.FindIndex(
+        int pro_id = MapMessage._instance.Productions.FindIndex(
                 x => x.name.Equals(name)
             );
-        int productnum = MapMessage._instance.Productions[num].num;
+        int productnum = MapMessage._instance.Productions[pro_id].num;
         // Shown as "in stock/required".
         form_tran.Find("Num").GetComponent<Text>().text = productnum.ToString()+"/"+forms[id - 1].productions_num[disid].ToString();
     }

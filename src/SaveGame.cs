@@ -28,18 +28,18 @@ public class SaveGame : MonoBehaviour
     void Start()
     {
         Map = GameObject.FindGameObjectWithTag("Map").transform;
-        GameObject gameObject = GameObject.Find("StartGame");
+        GameObject obj = GameObject.Find("StartGame");
         // StartGame only exists when the scene was reached from the menu, where DontDestroyOnLoad
         // keeps it. Playing the scene directly counts as continuing.
-        if (gameObject == null)//程序内直接开始
+        if (obj == null)//程序内直接开始
         {
             param = 1;
         }
         else//从菜单开始
         {
-            param = gameObject.GetComponent<StartGame>().param;
+            param = obj.GetComponent<StartGame>().param;
             // param is already read, so the delayed destroy cannot lose the choice.
-            Destroy(gameObject, 6);//六秒后自动销毁
+            Destroy(obj, 6);//六秒后自动销毁
         }
         if (param == 1)//继续游戏
         {
@@ -130,9 +130,9 @@ public class SaveGame : MonoBehaviour
             string name = reader.GetString(1);
             string materials = reader.GetString(2);
             string num = reader.GetString(3);
-            int level = reader.GetInt32(4);
+            int time = reader.GetInt32(4);
             // Cells are marked uid+100. LoadObstacles maps this back to AllObstacle[uid-100].
-            int test = uid + 100;
+            int cate = uid + 100;
             List<string> ma = new List<string>(materials.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
             List<string> man = new List<string>(num.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
             List<int> manum = man.Select(int.Parse).ToList();
@@ -151,15 +151,15 @@ public class SaveGame : MonoBehaviour
                     x = ran.Next(0, MapMessage._instance.map_length);
                     y = ran.Next(0, MapMessage._instance.map_hight);
                 }
-                MapMessage._instance.MapCategory[x, y] = test;// cate 100~106 ,超出编辑部分
-                Obstacle o = new Obstacle(test, name + "_" + no.ToString(), x, y, level, ma, manum);
+                MapMessage._instance.MapCategory[x, y] = cate;// cate 100~106 ,超出编辑部分
+                Obstacle o = new Obstacle(cate, name + "_" + no.ToString(), x, y, time, ma, manum);
                 no++;
                 obstacles.Add(o);
             }
             if(MapMessage._instance.MapCategory[6,7] == 0)//中心周围障碍物
             {
-                Obstacle o = new Obstacle(test, name + "_Obs", 6,7, level, ma, manum);
-                MapMessage._instance.MapCategory[6, 7] = test;// cate 100~106 ,超出编辑部分
+                Obstacle o = new Obstacle(cate, name + "_Obs", 6,7, time, ma, manum);
+                MapMessage._instance.MapCategory[6, 7] = cate;// cate 100~106 ,超出编辑部分
                 obstacles.Add(o);
             }
         }
@@ -177,9 +177,9 @@ public class SaveGame : MonoBehaviour
         for (int i = 0; i < MapMessage._instance.obstacles.Count; i++)
         {
             Obstacle o = MapMessage._instance.obstacles[i];
-            Vector3 transform = TransformCoordinate._instance.CoordinateToTransform(o.x, o.y);
+            Vector3 position = TransformCoordinate._instance.CoordinateToTransform(o.x, o.y);
             // o.uid holds the uid+100 marker, so the prefab index is the database uid.
-            GameObject ins = Instantiate(AllObstacle[o.uid - 100], transform, this.transform.rotation, Map.Find("Obstacle")) as GameObject;
+            GameObject ins = Instantiate(AllObstacle[o.uid - 100], position, this.transform.rotation, Map.Find("Obstacle")) as GameObject;
             ins.name = o.name;
         }
     }
@@ -190,8 +190,8 @@ public class SaveGame : MonoBehaviour
     {
         for (int i = 0; i < MapMessage._instance.builds.Count; i++)
         {
-            Vector3 transform = new Vector3((float)MapMessage._instance.builds[i].x, (float)MapMessage._instance.builds[i].y, 0);
-            GameObject ins = Instantiate(AllBuild[MapMessage._instance.builds[i].id], transform, this.transform.rotation, Map.Find("Build")) as GameObject;
+            Vector3 position = new Vector3((float)MapMessage._instance.builds[i].x, (float)MapMessage._instance.builds[i].y, 0);
+            GameObject ins = Instantiate(AllBuild[MapMessage._instance.builds[i].id], position, this.transform.rotation, Map.Find("Build")) as GameObject;
             // Builds are drawn above the map layer.
             ins.GetComponent<SpriteRenderer>().sortingOrder = 2;
         }
@@ -278,15 +278,15 @@ public class SaveGame : MonoBehaviour
             int uid = reader.GetInt32(0);
             string name = reader.GetString(1);
             int num = reader.GetInt32(2);
-            string ena = reader.GetString(8);
+            string factory = reader.GetString(8);
             if (read)
             {
-                Production p = new Production(uid, name, num, ena);
+                Production p = new Production(uid, name, num, factory);
                 productions.Add(p);
             }
             else
             {
-                Production p = new Production(uid, name, 0, ena);
+                Production p = new Production(uid, name, 0, factory);
                 productions.Add(p);
             }
         }
