@@ -41,7 +41,7 @@ public class BulidButton : MonoBehaviour
         bulid_c.GetComponent<SpriteRenderer>().sprite = fac.GetComponent<SpriteRenderer>().sprite;
         SR = bulid_c.GetComponent<SpriteRenderer>();
         // An opaque alpha of 1 gives 130 of 255, so the preview is about half transparent.
-        SR.color = new Color32((byte)(255), (byte)(255), (byte)(255), (byte)(SR.color.a * 130));
+        SR.color = new Color32(255, 255, 255, (byte)(SR.color.a * 130));
     }
 
 }

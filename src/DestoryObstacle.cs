@@ -87,7 +87,7 @@ public class DestoryObstacle : MonoBehaviour
                 do_.isClicked = false;
                 do_.flicker_time = 0;
                 do_.color = 255;
-                parent.GetChild(i).GetComponent<SpriteRenderer>().color = new Color32((byte)(255), (byte)(255), (byte)(255), 255);
+                parent.GetChild(i).GetComponent<SpriteRenderer>().color = new Color32(255, 255, 255, 255);
             }
         }
         isClicked = true;
@@ -148,7 +148,7 @@ public class DestoryObstacle : MonoBehaviour
     {
         isClicked = false;
         flicker_time = 0;
-        sprite.color = new Color32((byte)(255), (byte)(255), (byte)(255), 255);
+        sprite.color = new Color32(255, 255, 255, 255);
         color = 255;
         ObstacleUI.SetActive(false);
     }

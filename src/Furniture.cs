@@ -270,7 +270,7 @@ public class Furniture : MonoBehaviour
             else {
                 Sprite sprite1 = Resources.Load<Sprite>("Sprites/Furniture/" + product[i].name);
                 product_image[i].transform.Find("Photo").GetComponent<Image>().sprite = sprite1;
-                string num = product[i].num.ToString() + "";
+                string num = product[i].num.ToString();
                 product_image[i].transform.GetChild(1).GetComponent<Text>().text = num;
                 int hours = (int)(product[i].remaining_time / (60 * 60));
                 int minutes = (int)((product[i].remaining_time % (60 * 60)) / (60));

@@ -86,15 +86,14 @@ public class LoadGame : MonoBehaviour
             if (n_change)
             {
                 // Only four images are cycled, so Loadimg needs at least four entries.
-                int next = (img_num + 1) % 4;
-                img_num = next;
+                img_num = (img_num + 1) % 4;
                 image.sprite = Loadimg[img_num];
                 n_change = false;
             }
         }
         else
         {
-            image.color = new Color32((byte)color[0], (byte)color[1], (byte)color[2], (byte)255);
+            image.color = new Color32((byte)color[0], (byte)color[1], (byte)color[2], 255);
             change_cd = 0f;
             n_change = true;
         }

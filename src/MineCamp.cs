@@ -109,8 +109,8 @@ public class MineCamp : MonoBehaviour
             if(text.color.a < 0.1f)
             {
                 color = 0;
-                text.color = new Color32(255, 255, 255, (byte)0);
-                image.color = new Color32(255, 255, 255, (byte)0);
+                text.color = new Color32(255, 255, 255, 0);
+                image.color = new Color32(255, 255, 255, 0);
                 
                 GetNum = false;
                 NumObj.transform.position = pos;

@@ -19,8 +19,7 @@ public class ObstacleProgress : MonoBehaviour
             time += Time.deltaTime;
             // The value reaches 1 after des_time seconds. It keeps growing after that, and the
             // Slider clamps it.
-            float value = time / (float)des_time;
-            slider.value = value;
+            slider.value = time / des_time;
         }
     }
     public void StartDestory(int des_time)

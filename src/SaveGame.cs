@@ -136,7 +136,7 @@ public class SaveGame : MonoBehaviour
             List<string> ma = new List<string>(materials.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
             List<string> man = new List<string>(num.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
             List<int> manum = man.Select(int.Parse).ToList();
-            System.Random ran = new System.Random((int)System.BitConverter.ToInt32(System.Guid.NewGuid().ToByteArray(), 0));
+            System.Random ran = new System.Random(System.BitConverter.ToInt32(System.Guid.NewGuid().ToByteArray(), 0));
             // The upper bound is exclusive, giving 5 to 9 obstacles per type.
             int rannum = ran.Next(5, 10);
             for (int i = 0; i < rannum; i++)
@@ -147,7 +147,7 @@ public class SaveGame : MonoBehaviour
                 // whose loop ends while it is still empty.
                 while (MapMessage._instance.MapCategory[x, y] != 0 || (x == 6 && y == 7))//防止生成重叠 (6,7)为城镇中心
                 {
-                    ran = new System.Random((int)System.BitConverter.ToInt32(System.Guid.NewGuid().ToByteArray(), 0));
+                    ran = new System.Random(System.BitConverter.ToInt32(System.Guid.NewGuid().ToByteArray(), 0));
                     x = ran.Next(0, MapMessage._instance.map_length);
                     y = ran.Next(0, MapMessage._instance.map_hight);
                 }
@@ -179,7 +179,7 @@ public class SaveGame : MonoBehaviour
             Obstacle o = MapMessage._instance.obstacles[i];
             Vector3 position = TransformCoordinate._instance.CoordinateToTransform(o.x, o.y);
             // o.uid holds the uid+100 marker, so the prefab index is the database uid.
-            GameObject ins = Instantiate(AllObstacle[o.uid - 100], position, this.transform.rotation, Map.Find("Obstacle")) as GameObject;
+            GameObject ins = Instantiate(AllObstacle[o.uid - 100], position, this.transform.rotation, Map.Find("Obstacle"));
             ins.name = o.name;
         }
     }
@@ -191,7 +191,7 @@ public class SaveGame : MonoBehaviour
         for (int i = 0; i < MapMessage._instance.builds.Count; i++)
         {
             Vector3 position = new Vector3((float)MapMessage._instance.builds[i].x, (float)MapMessage._instance.builds[i].y, 0);
-            GameObject ins = Instantiate(AllBuild[MapMessage._instance.builds[i].id], position, this.transform.rotation, Map.Find("Build")) as GameObject;
+            GameObject ins = Instantiate(AllBuild[MapMessage._instance.builds[i].id], position, this.transform.rotation, Map.Find("Build"));
             // Builds are drawn above the map layer.
             ins.GetComponent<SpriteRenderer>().sortingOrder = 2;
         }

@@ -30,8 +30,7 @@ public class Stash : MonoBehaviour
         Pro = transform.Find("Produce").GetComponent<Image>();
         Mat = transform.Find("Materials").GetComponent<Image>();
         content =transform.Find("Productions").Find("Content").transform;
-        Sprite none = Resources.Load<Sprite>("Sprites/None");
-        None = none;
+        None = Resources.Load<Sprite>("Sprites/None");
         UpdateStash();
     }
 

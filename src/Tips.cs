@@ -25,7 +25,7 @@ public class Tips : MonoBehaviour
     void Start()
     {
         text = GetComponent<Text>();
-        text.color = new Color32((byte)255, (byte)255, (byte)255, (byte)0);
+        text.color = new Color32(255, 255, 255, 0);
         gameObject.SetActive(false);
     }
 
@@ -46,11 +46,11 @@ public class Tips : MonoBehaviour
         {
             // color stops at 0, so a long frame cannot wrap the byte cast back to opaque.
             color = System.Math.Max(color - 400f * Time.deltaTime, 0);
-            text.color = new Color32((byte)255, (byte)255, (byte)255, (byte)(color));
+            text.color = new Color32(255, 255, 255, (byte)(color));
             if (text.color.a < 0.1f)
             {
                 color = 0;
-                text.color = new Color32((byte)255, (byte)255, (byte)255, (byte)0);
+                text.color = new Color32(255, 255, 255, 0);
                 gameObject.SetActive(false);
             }
         }
@@ -59,13 +59,13 @@ public class Tips : MonoBehaviour
     {
         text.text = "";
         color = 0;
-        text.color = new Color32((byte)255, (byte)255, (byte)255, (byte)0);
+        text.color = new Color32(255, 255, 255, 0);
         gameObject.SetActive(false);
     }
     public void UpdateText(string str, float time)
     {
         gameObject.SetActive(true);
-        text.color = new Color32((byte)255, (byte)255, (byte)255, (byte)255);
+        text.color = new Color32(255, 255, 255, 255);
         color = 255;
         this.timepiece = 0;
         this.time = time;
